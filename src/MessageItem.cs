@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class MessageItem : MonoBehaviour
+{
+
+    private Transform player;
+    [SerializeField] private GameObject messageGraphic;
+    [SerializeField] private Message msg;
+    [SerializeField] private CollisionDetector coll;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        messageGraphic.SetActive(true);
+        player = GameObject.FindGameObjectWithTag("Player").transform;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        bool isCollidingWithPlayer = coll.isColliding;
+
+        // The interact key is E, despite the variable's name.
+        bool pressingSpace = Input.GetKeyDown(KeyCode.E);
+
+        if (isCollidingWithPlayer)
+        {
+            messageGraphic.SetActive(true);
+            
+            // messageStarted stops a second E press from restarting a dialogue that is already
+            // running.
+            if (pressingSpace && !msg.messageStarted)
+            {
+                msg.HandleMessageDisplay();
+            }
+            return;
+        }
+        messageGraphic.SetActive(false);
+    }
+}
