@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary>
+/// Checkpoint: the player entering it keeps this position as the respawn point and, in the boss
+/// scene, the boss's waypoint index for BossTeddyAI to resume from.
+/// </summary>
+public class TriggerScript : MonoBehaviour
+{
+    // Static like Master's values, so it outlives the scene load after a death.
+    private static int savedI;
+
+    // Reads 0 while no respawn point is set.
+    public int BADi
+    {
+        get { return Master.respawnPoint == Vector3.zero ? 0 : savedI; }
+    }
+
+    private void OnTriggerEnter2D(Collider2D other)
+    {
+        if (other.CompareTag("Player"))
+        {
+            Master.respawnPoint = transform.position;
+            GameObject boss = GameObject.Find("FinalBoss");
+            if (boss != null)
+            {
+                savedI = boss.GetComponent<BossTeddyAI>().i;
+            }
+        }
+    }
+}

@@ -1,0 +1,131 @@
+using System;
+using UnityEngine;
+using UnityEngine.Experimental.Rendering.Universal;
+using UnityEngine.PlayerLoop;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// The engine's state is static, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Builds objects as a scene holds them: inactive, fields set, then activated.
+/// </summary>
+static class Scene
+{
+    /// <summary>A fresh engine that builds the scene through build each time it loads, then loads name.</summary>
+    public static void Open(string name, Action build)
+    {
+        Engine.Reset();
+        Master.respawnPoint = Vector3.zero;
+        SceneManager.sceneLoaded += (scene, mode) => build();
+        SceneManager.LoadScene(name);
+        Engine.Step();
+    }
+
+    public static GameObject Obj(string name, float x = 0, float y = 0, string tag = "Untagged", GameObject parent = null)
+    {
+        var o = new GameObject { name = name, tag = tag };
+        if (parent == null) o.SetActive(false);
+        o.transform.parent = parent?.transform;
+        o.transform.position = new Vector3(x, y, 0);
+        return o;
+    }
+
+    public static T Add<T>(GameObject o, params (string field, object value)[] fields) where T : Component
+    {
+        var c = o.AddComponent<T>();
+        foreach (var (field, value) in fields) Engine.Set(c, field, value);
+        return c;
+    }
+
+    public static Collider2D Collider(GameObject parent, string name, string tag = "Untagged", float x = 0, float y = 0)
+    {
+        return Obj(name, x, y, tag, parent).AddComponent<Collider2D>();
+    }
+
+    public static CollisionDetector Detector(GameObject parent, string name, string reqLayer)
+    {
+        var o = Obj(name, 0, 0, "Untagged", parent);
+        o.layer = 2;
+        o.AddComponent<Collider2D>();
+        return Add<CollisionDetector>(o, ("reqLayer", reqLayer));
+    }
+
+    public static Sound Sound(string name, Sound.Type type = global::Sound.Type.FX, float seconds = 1, bool loop = false)
+    {
+        var s = ScriptableObject.CreateInstance<Sound>();
+        s.name = s.soundName = name;
+        s.type = type;
+        s.loop = loop;
+        s.volume = 1;
+        s.range = 10;
+        s.clip = AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false);
+        return s;
+    }
+
+    /// <summary>Sends a trigger or collision message as Unity's physics would.</summary>
+    public static void Touch(GameObject target, string message, Component other)
+    {
+        target.SendMessage(message, message.Contains("Collision") ? new Collision2D((Collider2D)other) : other);
+    }
+
+    public static bool Playing(Player p, string sound) =>
+        p.sounds.allAudioSources.Exists(a => a != null && a.name == sound + " Audio" && a.GetComponent<AudioSource>() != null && a.GetComponent<AudioSource>().isPlaying);
+}
+
+/// <summary>The Player as a scene holds it: body, colliders and detectors, sounds, fear, hiding and pocket.</summary>
+class Player
+{
+    public GameObject go;
+    public Rigidbody2D rb;
+    public Collider2D stand, crouch;
+    public CharacterControllerScript controller;
+    public SoundControllerScript sounds;
+    public FearMeter fear;
+    public HideHandler hide;
+    public CollisionDetector shadow, ladderBottom, boxTop, boxAnti, crouchAnti;
+    public Light2D light, lightFG;
+    public Slider bar;
+    public Sound heartbeat, tone;
+
+    public Player(float x = 0, float y = 0, params string[] soundNames)
+    {
+        go = Scene.Obj("Player", x, y, "Player");
+        rb = go.AddComponent<Rigidbody2D>();
+        go.AddComponent<Animator>();
+        stand = go.AddComponent<Collider2D>();
+        crouch = go.AddComponent<Collider2D>();
+        crouchAnti = Scene.Detector(go, "Crouch Anti", "Ground");
+        ladderBottom = Scene.Detector(go, "Ladder Bottom", "Ground");
+        var boxCollider = Scene.Collider(go, "MovableBox Collider (Stay Default)");
+        boxTop = Scene.Detector(go, "Box Detector", "MovableBox");
+        boxAnti = Scene.Detector(go, "Box Anti Detector", "MovableBox");
+        shadow = Scene.Detector(go, "Shadow Detector", "Shadow");
+        heartbeat = Scene.Sound("Heartbeat", loop: true);
+        tone = Scene.Sound("Horror Tone", loop: true);
+        var list = new System.Collections.Generic.List<Sound> { heartbeat, tone };
+        foreach (var n in soundNames) list.Add(Scene.Sound(n, n.StartsWith("Night") || n == "Chase" ? global::Sound.Type.MUSIC : global::Sound.Type.FX));
+        sounds = Scene.Add<SoundControllerScript>(go, ("masterVolume", 1f), ("fxVolumeMultiplier", 1f), ("musicVolumeMultiplier", 1f), ("musicFadeMultiplier", 1f), ("sounds", list));
+        controller = Scene.Add<CharacterControllerScript>(go, ("speed", 5f), ("crouchMultiplier", 0.5f), ("jumpVel", 10f),
+            ("standCollider", stand), ("crouchCollider", crouch), ("crouchAntiColliderObject", crouchAnti.gameObject),
+            ("ladderBottomCollider", ladderBottom.GetComponent<Collider2D>()), ("ladderBottomColliderScript", ladderBottom),
+            ("movableBoxCollider", boxCollider), ("movableBoxDetectorScript", boxTop), ("movableBoxAntiDetectorScript", boxAnti),
+            ("movingLoudness", 3f), ("crouchMovingLoudness", 1f), ("jumpLoudness", 5f));
+        hide = Scene.Add<HideHandler>(go, ("colls", new System.Collections.Generic.List<CollisionDetector> { shadow }));
+        bar = Scene.Obj("Fear Bar").AddComponent<Slider>();
+        light = Scene.Obj("Global Light").AddComponent<Light2D>();
+        lightFG = Scene.Obj("Global Light FG").AddComponent<Light2D>();
+        fear = Scene.Add<FearMeter>(go, ("fearBar", bar), ("globalLight", light), ("globalLightFG", lightFG), ("fearDecreaseRate", 10f),
+            ("heartbeat", heartbeat), ("horrorTone", tone));
+        go.AddComponent<DeathHandler>();
+        Scene.Add<Pocket>(go, ("teddyIcon", Scene.Obj("Teddy Icon")));
+        foreach (var o in new[] { bar.gameObject, light.gameObject, lightFG.gameObject, go }) o.SetActive(true);
+    }
+
+    public Vector3 pos => go.transform.position;
+
+    /// <summary>Puts the player on the ground, as the ground's trigger would each physics step.</summary>
+    public void Ground() => Scene.Touch(go, "OnTriggerStay2D", Scene.Collider(Scene.Obj("Ground", 0, -1, "Ground"), "Top", "Ground"));
+}
