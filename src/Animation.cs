@@ -36,5 +36,9 @@ public class Animation : AVoidFunc
             affected.transform.position += movementChange * (timer / time);
             yield return new WaitForEndOfFrame();
         }
+        if (followedByMessage)
+        {
+            afterMsg.HandleMessageDisplay();
+        }
     }
 }

@@ -129,3 +129,40 @@ class Player
     /// <summary>Puts the player on the ground, as the ground's trigger would each physics step.</summary>
     public void Ground() => Scene.Touch(go, "OnTriggerStay2D", Scene.Collider(Scene.Obj("Ground", 0, -1, "Ground"), "Top", "Ground"));
 }
+
+/// <summary>The Dialogue UI: DialogueDisplay with its text, panels, response button template and jitter.</summary>
+class Dialogue
+{
+    public DialogueDisplay dd;
+    public TMPro.TextMeshProUGUI text;
+    public GameObject bg, sayer, prompt;
+    public Text sayerText;
+
+    public Dialogue()
+    {
+        var o = Scene.Obj("Dialogue UI", 0, 0, "Dialogue");
+        text = Scene.Obj("Text", 0, 0, "Untagged", o).AddComponent<TMPro.TextMeshProUGUI>();
+        bg = Scene.Obj("Background", 0, 0, "Untagged", o);
+        sayer = Scene.Obj("Sayer", 0, 0, "Untagged", o);
+        sayerText = Scene.Obj("Sayer Text", 0, 0, "Untagged", sayer).AddComponent<Text>();
+        prompt = Scene.Obj("Prompt", 0, 0, "Untagged", o);
+        prompt.AddComponent<RectTransform>();
+        var button = Scene.Obj("Response", 0, -500, "Untagged", o);
+        button.AddComponent<RectTransform>();
+        button.AddComponent<Text>();
+        button.AddComponent<Button>();
+        dd = Scene.Add<DialogueDisplay>(o, ("myText", text), ("charTime", 0.02f), ("bg", bg), ("sayerUI", sayer), ("sayerText", sayerText),
+            ("promptUI", prompt), ("responseHeight", 60f), ("responseButton", button), ("vj", o.AddComponent<TMPro.Examples.VertexJitter>()));
+        o.SetActive(true);
+        foreach (var panel in new[] { bg, sayer, prompt }) panel.SetActive(false);
+    }
+
+    /// <summary>A message component on its own object, fields set, then activated.</summary>
+    public static T Message<T>(params (string field, object value)[] fields) where T : Message
+    {
+        var o = Scene.Obj(typeof(T).Name);
+        var m = Scene.Add<T>(o, fields);
+        o.SetActive(true);
+        return m;
+    }
+}
