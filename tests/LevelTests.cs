@@ -36,7 +36,7 @@ public class LevelTests
         Player p = null;
         TriggerScript checkpoint = null;
         BossTeddyAI boss = null;
-        Scene.Open("Night 3", () => { p = new Player(0, 0, "Chase"); checkpoint = Checkpoint(5, 1); boss = Boss(); });
+        Host.Open("Night 3", () => { p = new Player(0, 0, "Chase"); checkpoint = Checkpoint(5, 1); boss = Boss(); });
         Engine.Step();
         Assert.Equal(0, checkpoint.BADi);
         Assert.Equal(new Vector3(10, 0, 0), boss.transform.position);
@@ -52,15 +52,15 @@ public class LevelTests
         Assert.Equal(3, boss.i);
         Assert.Equal(new Vector3(16, 3, 0), boss.transform.position);
         Engine.Step();
-        Assert.True(Scene.Playing(p, "Chase"));
+        Assert.True(Host.Playing(p, "Chase"));
 
-        Scene.Open("Night 1", () => { p = new Player(0, 0, "Night 1"); checkpoint = Checkpoint(5, 1); });
-        Assert.False(Scene.Playing(p, "Night 1"));
+        Host.Open("Night 1", () => { p = new Player(0, 0, "Night 1"); checkpoint = Checkpoint(5, 1); });
+        Assert.False(Host.Playing(p, "Night 1"));
         Scene.Touch(checkpoint.gameObject, "OnTriggerEnter2D", p.stand);
         SceneManager.LoadScene("Night 1");
         Engine.Step();
         Assert.Equal(new Vector3(5, 1, 0), p.pos);
         Engine.Step();
-        Assert.True(Scene.Playing(p, "Night 1"));
+        Assert.True(Host.Playing(p, "Night 1"));
     }
 }

@@ -8,7 +8,7 @@ public class PlayerTests
     public void WalksCrouchesJumpsAndMakesNoise()
     {
         Player p = null;
-        Scene.Open("Day 1", () => p = new Player(0, 0, "Jump"));
+        Host.Open("Day 1", () => p = new Player(0, 0, "Jump"));
         p.Ground();
         Input.SetAxis("Horizontal", 1);
         Engine.Step();
@@ -32,6 +32,6 @@ public class PlayerTests
         Assert.True(p.stand.enabled && !p.crouch.enabled);
         Assert.Equal(3f + 5f, p.controller.sound);
         Engine.Step();
-        Assert.True(Scene.Playing(p, "Jump"));
+        Assert.True(Host.Playing(p, "Jump"));
     }
 }

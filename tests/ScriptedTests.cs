@@ -12,7 +12,7 @@ public class ScriptedTests
         GameObject box = null, teddy = null, hidden = null;
         Animation withMessage = null, plain = null;
         EnableTeddy trigger = null;
-        Scene.Open("Night 2", () =>
+        Host.Open("Night 2", () =>
         {
             p = new Player();
             d = new Dialogue();

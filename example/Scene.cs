@@ -4,26 +4,12 @@ using UnityEngine.Experimental.Rendering.Universal;
 using UnityEngine.PlayerLoop;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Xunit;
-
-// The engine's state is static, so tests run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Builds objects as a scene holds them: inactive, fields set, then activated.
+/// The host's part in building a scene: objects as the scene holds them, inactive, fields set, then activated.
 /// </summary>
-static class Scene
+public static class Scene
 {
-    /// <summary>A fresh engine that builds the scene through build each time it loads, then loads name.</summary>
-    public static void Open(string name, Action build)
-    {
-        Engine.Reset();
-        Master.respawnPoint = Vector3.zero;
-        SceneManager.sceneLoaded += (scene, mode) => build();
-        SceneManager.LoadScene(name);
-        Engine.Step();
-    }
-
     public static GameObject Obj(string name, float x = 0, float y = 0, string tag = "Untagged", GameObject parent = null)
     {
         var o = new GameObject { name = name, tag = tag };
@@ -71,12 +57,10 @@ static class Scene
         target.SendMessage(message, message.Contains("Collision") ? new Collision2D((Collider2D)other) : other);
     }
 
-    public static bool Playing(Player p, string sound) =>
-        p.sounds.allAudioSources.Exists(a => a != null && a.name == sound + " Audio" && a.GetComponent<AudioSource>() != null && a.GetComponent<AudioSource>().isPlaying);
 }
 
 /// <summary>The Player as a scene holds it: body, colliders and detectors, sounds, fear, hiding and pocket.</summary>
-class Player
+public class Player
 {
     public GameObject go;
     public Rigidbody2D rb;
@@ -86,6 +70,7 @@ class Player
     public FearMeter fear;
     public HideHandler hide;
     public CollisionDetector shadow, ladderBottom, boxTop, boxAnti, crouchAnti;
+    public Collider2D ground;
     public Light2D light, lightFG;
     public Slider bar;
     public Sound heartbeat, tone;
@@ -121,17 +106,19 @@ class Player
             ("heartbeat", heartbeat), ("horrorTone", tone));
         go.AddComponent<DeathHandler>();
         Scene.Add<Pocket>(go, ("teddyIcon", Scene.Obj("Teddy Icon")));
-        foreach (var o in new[] { bar.gameObject, light.gameObject, lightFG.gameObject, go }) o.SetActive(true);
+        ground = Scene.Obj("Ground", x, y - 1, "Ground").AddComponent<Collider2D>();
+        ground.size = new Vector2(1000, 1);
+        foreach (var o in new[] { ground.gameObject, bar.gameObject, light.gameObject, lightFG.gameObject, go }) o.SetActive(true);
     }
 
     public Vector3 pos => go.transform.position;
 
     /// <summary>Puts the player on the ground, as the ground's trigger would each physics step.</summary>
-    public void Ground() => Scene.Touch(go, "OnTriggerStay2D", Scene.Collider(Scene.Obj("Ground", 0, -1, "Ground"), "Top", "Ground"));
+    public void Ground() => Scene.Touch(go, "OnTriggerStay2D", ground);
 }
 
 /// <summary>The Dialogue UI: DialogueDisplay with its text, panels, response button template and jitter.</summary>
-class Dialogue
+public class Dialogue
 {
     public DialogueDisplay dd;
     public TMPro.TextMeshProUGUI text;
