@@ -70,7 +70,7 @@ public class Player
     public FearMeter fear;
     public HideHandler hide;
     public CollisionDetector shadow, ladderBottom, boxTop, boxAnti, crouchAnti;
-    public Collider2D ground;
+    public Collider2D ground, boxStand;
     public Light2D light, lightFG;
     public Slider bar;
     public Sound heartbeat, tone;
@@ -84,7 +84,7 @@ public class Player
         crouch = go.AddComponent<Collider2D>();
         crouchAnti = Scene.Detector(go, "Crouch Anti", "Ground");
         ladderBottom = Scene.Detector(go, "Ladder Bottom", "Ground");
-        var boxCollider = Scene.Collider(go, "MovableBox Collider (Stay Default)");
+        boxStand = Scene.Collider(go, "MovableBox Collider (Stay Default)");
         boxTop = Scene.Detector(go, "Box Detector", "MovableBox");
         boxAnti = Scene.Detector(go, "Box Anti Detector", "MovableBox");
         shadow = Scene.Detector(go, "Shadow Detector", "Shadow");
@@ -96,7 +96,7 @@ public class Player
         controller = Scene.Add<CharacterControllerScript>(go, ("speed", 5f), ("crouchMultiplier", 0.5f), ("jumpVel", 10f),
             ("standCollider", stand), ("crouchCollider", crouch), ("crouchAntiColliderObject", crouchAnti.gameObject),
             ("ladderBottomCollider", ladderBottom.GetComponent<Collider2D>()), ("ladderBottomColliderScript", ladderBottom),
-            ("movableBoxCollider", boxCollider), ("movableBoxDetectorScript", boxTop), ("movableBoxAntiDetectorScript", boxAnti),
+            ("movableBoxCollider", boxStand), ("movableBoxDetectorScript", boxTop), ("movableBoxAntiDetectorScript", boxAnti),
             ("movingLoudness", 3f), ("crouchMovingLoudness", 1f), ("jumpLoudness", 5f));
         hide = Scene.Add<HideHandler>(go, ("colls", new System.Collections.Generic.List<CollisionDetector> { shadow }));
         bar = Scene.Obj("Fear Bar").AddComponent<Slider>();

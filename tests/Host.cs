@@ -19,6 +19,20 @@ static class Host
         Engine.Step();
     }
 
+    /// <summary>Adds T to o with its fields set, then activates o.</summary>
+    public static T Make<T>(GameObject o, params (string field, object value)[] fields) where T : Component
+    {
+        var c = Scene.Add<T>(o, fields);
+        o.SetActive(true);
+        return c;
+    }
+
+    /// <summary>Sends target a trigger or collision message from a collider tagged tag.</summary>
+    public static void Contact(GameObject target, string message, string tag)
+    {
+        Scene.Touch(target, message, Scene.Collider(Scene.Obj(tag, 0, 0, tag), tag, tag));
+    }
+
     public static bool Playing(Player p, string sound) =>
         p.sounds.allAudioSources.Exists(a => a != null && a.name == sound + " Audio" && a.GetComponent<AudioSource>() != null && a.GetComponent<AudioSource>().isPlaying);
 }
