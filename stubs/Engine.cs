@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
@@ -133,12 +132,11 @@ namespace UnityEngine.PlayerLoop
             }
             catch (TargetInvocationException e)
             {
-                ExceptionDispatchInfoThrow(e.InnerException);
-                throw;
+                // As in Unity, a script's exception is logged and the frame goes on.
+                Debug.LogError(e.InnerException);
+                return null;
             }
         }
-
-        private static void ExceptionDispatchInfoThrow(Exception e) => System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e).Throw();
 
         private static MethodInfo Find(Type type, string name, int parameters)
         {
@@ -353,7 +351,17 @@ namespace UnityEngine.PlayerLoop
 
         private static void Advance(Coroutine coroutine)
         {
-            if (!coroutine.routine.MoveNext() || coroutine.stopped)
+            bool more;
+            try
+            {
+                more = coroutine.routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Debug.LogError(e);
+                more = false;
+            }
+            if (!more || coroutine.stopped)
             {
                 coroutine.stopped = true;
                 routines.Remove(coroutine);

@@ -33,6 +33,15 @@ static class Host
         Scene.Touch(target, message, Scene.Collider(Scene.Obj(tag, 0, 0, tag), tag, tag));
     }
 
+    /// <summary>Presses key for one frame, then steps frames more.</summary>
+    public static void Key(KeyCode key, int frames = 0)
+    {
+        Input.Press(key);
+        Engine.Step();
+        Input.Release(key);
+        Engine.Step(frames);
+    }
+
     public static bool Playing(Player p, string sound) =>
         p.sounds.allAudioSources.Exists(a => a != null && a.name == sound + " Audio" && a.GetComponent<AudioSource>() != null && a.GetComponent<AudioSource>().isPlaying);
 }
