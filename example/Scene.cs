@@ -91,7 +91,11 @@ public class Player
         heartbeat = Scene.Sound("Heartbeat", loop: true);
         tone = Scene.Sound("Horror Tone", loop: true);
         var list = new System.Collections.Generic.List<Sound> { heartbeat, tone };
-        foreach (var n in soundNames) list.Add(Scene.Sound(n, n.StartsWith("Night") || n == "Chase" ? global::Sound.Type.MUSIC : global::Sound.Type.FX));
+        foreach (var n in soundNames)
+        {
+            bool music = n.StartsWith("Night") || n == "Chase";
+            list.Add(Scene.Sound(n, music ? global::Sound.Type.MUSIC : global::Sound.Type.FX, loop: music));
+        }
         sounds = Scene.Add<SoundControllerScript>(go, ("masterVolume", 1f), ("fxVolumeMultiplier", 1f), ("musicVolumeMultiplier", 1f), ("musicFadeMultiplier", 1f), ("sounds", list));
         controller = Scene.Add<CharacterControllerScript>(go, ("speed", 5f), ("crouchMultiplier", 0.5f), ("jumpVel", 10f),
             ("standCollider", stand), ("crouchCollider", crouch), ("crouchAntiColliderObject", crouchAnti.gameObject),

@@ -218,4 +218,99 @@ public class FearTests
         Assert.Equal(2f, rb.velocity.x, 1);
         Assert.Equal(1f, rb.velocity.y, 1);
     }
+
+    [Fact]
+    public void FearFollowsChaseBandsAndWallsBlockSight()
+    {
+        FearBuildup fear = null;
+        SightEnemyAI enemy = null;
+        Open(() =>
+        {
+            fear = Fear(Scene.Add<EnemyAI>(Scene.Obj("Enemy", 0, 0, "Enemy")), 0);
+            enemy = Sight(10);
+        });
+        p.controller.enabled = false;
+        fear.GetComponent<EnemyAI>().chasing = true;
+        Engine.Set(p.fear, "fearDecreaseRate", 0f);
+        foreach (var (x, rate) in new[] { (1f, 40f), (3f, 20f), (6f, 10f), (-9f, 0f) })
+        {
+            fear.transform.position = new Vector3(x, 0, 0);
+            float before = p.fear.fear;
+            Engine.Step();
+            Assert.Equal(before + rate * 0.02f, p.fear.fear, 3);
+        }
+        Assert.False(fear.nearPlayer);
+
+        p.go.transform.position = new Vector3(5, 0, 0);
+        var wall = Host.Make<Collider2D>(Scene.Obj("Wall", 7, 0));
+        Engine.Step(30);
+        Assert.False(enemy.chasing);
+        wall.gameObject.SetActive(false);
+        Engine.Step(2);
+        Assert.True(enemy.chasing);
+    }
+
+    [Fact]
+    public void PlaysSoundsByNameFollowingTheirSource()
+    {
+        Open(() => { }, "Step", "Night 1");
+        var sc = p.sounds;
+        sc.fxVolumeMultiplier = 0.5f;
+        sc.masterVolume = 0.8f;
+        var step = sc.sounds.Find(s => s.soundName == "Step");
+        step.volume = 0.5f;
+        step.clip = AudioClip.Create("Step", 4410, 1, 44100, false);
+        int count = sc.allAudioSources.Count;
+        sc.playSound("Nothing");
+        Assert.Equal(count, sc.allAudioSources.Count);
+        sc.playSound("Step");
+        sc.playSound("Night 1", Scene.Obj("Radio", 5, 0));
+        Engine.Step();
+        var fx = GameObject.Find("Step Audio").GetComponent<AudioSource>();
+        var music = GameObject.Find("Night 1 Audio").GetComponent<AudioSource>();
+        Assert.Same(GameObject.Find("AudioPlayer").transform, fx.transform.parent);
+        Assert.Equal(0.2f, fx.volume, 3);
+        Assert.Equal(0.4f, music.volume, 3);
+        Assert.Equal(0.45f, music.panStereo, 3);
+        Engine.Step(6);
+        Assert.True(fx == null);
+        Assert.Equal(count + 1, sc.allAudioSources.Count);
+        sc.stopMusic();
+        Engine.Step();
+        Assert.True(music == null);
+        Assert.Equal(count, sc.allAudioSources.Count);
+    }
+
+    [Fact]
+    public void SwitchesMusicWithFadesAndSetsVolumesFromSliders()
+    {
+        MusicPlayer music = null;
+        MasterSoundController mixer = null;
+        Open(() =>
+        {
+            music = Host.Make<MusicPlayer>(Scene.Obj("Music"), ("firstMusic", p.sounds.sounds.Find(s => s.name == "Night 1")));
+            mixer = Host.Make<MasterSoundController>(Scene.Obj("Mixer"), ("masterVolume", Scene.Obj("Master").AddComponent<Slider>()),
+                ("musicVolume", Scene.Obj("Music").AddComponent<Slider>()), ("fxVolume", Scene.Obj("FX").AddComponent<Slider>()));
+        }, "Night 1", "Night 2");
+        Engine.Step();
+        Assert.True(Host.Playing(p, "Night 1"));
+        music.switchMusic(p.sounds.sounds.Find(s => s.name == "Night 2"));
+        Engine.Step(25);
+        Assert.Equal(0.5f, GameObject.Find("Night 1 Audio").GetComponent<AudioSource>().volume, 2);
+        Engine.Step(30);
+        Assert.False(Host.Playing(p, "Night 1"));
+        Assert.True(Host.Playing(p, "Night 2"));
+        Assert.True(p.sounds.musicFadeMultiplier < 0.2f);
+        Engine.Step(50);
+        Assert.True(p.sounds.musicFadeMultiplier >= 1);
+
+        Assert.Equal(1f, mixer.musicVolume.value);
+        mixer.masterVolume.value = 0.5f;
+        mixer.musicVolume.value = 0.4f;
+        mixer.fxVolume.value = 0.2f;
+        mixer.UpdateSoundFX();
+        Engine.Step();
+        Assert.Equal((0.5f, 0.4f, 0.2f), (p.sounds.masterVolume, p.sounds.musicVolumeMultiplier, p.sounds.fxVolumeMultiplier));
+        Assert.Equal(0.2f, GameObject.Find("Night 2 Audio").GetComponent<AudioSource>().volume, 2);
+    }
 }
