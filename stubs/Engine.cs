@@ -89,8 +89,7 @@ namespace UnityEngine.PlayerLoop
             {
                 var info = type.GetField(field, Members);
                 if (info == null) continue;
-                var fieldType = Nullable.GetUnderlyingType(info.FieldType) ?? info.FieldType;
-                info.SetValue(target, value is IConvertible && fieldType.IsPrimitive ? Convert.ChangeType(value, fieldType) : value);
+                info.SetValue(target, value is IConvertible && info.FieldType.IsPrimitive ? Convert.ChangeType(value, info.FieldType) : value);
                 return;
             }
             throw new MissingFieldException(target.GetType().Name, field);
@@ -238,7 +237,7 @@ namespace UnityEngine.PlayerLoop
             var copy = Copy(original, parent, map);
             foreach (var pair in map.Where(p => p.Key is Component && p.Key is not Transform))
             {
-                for (var t = pair.Key.GetType(); t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+                for (var t = pair.Key.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 {
                     foreach (var field in t.GetFields(Members))
                     {

@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         None = 0,
         FreezePositionX = 1,
-        FreezePositionY = 2,
         FreezeRotation = 4,
     }
 
@@ -33,7 +32,6 @@ namespace UnityEngine
             velocity += force / mass * dt;
             force = Vector2.zero;
             if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) velocity.x = 0;
-            if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) velocity.y = 0;
             transform.position += (Vector3)(velocity * dt);
         }
     }
