@@ -1,8 +1,6 @@
-using System;
 using UnityEngine;
 using UnityEngine.Experimental.Rendering.Universal;
 using UnityEngine.PlayerLoop;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
@@ -26,9 +24,9 @@ public static class Scene
         return c;
     }
 
-    public static Collider2D Collider(GameObject parent, string name, string tag = "Untagged", float x = 0, float y = 0)
+    public static Collider2D Collider(GameObject parent, string name, string tag = "Untagged")
     {
-        return Obj(name, x, y, tag, parent).AddComponent<Collider2D>();
+        return Obj(name, 0, 0, tag, parent).AddComponent<Collider2D>();
     }
 
     public static CollisionDetector Detector(GameObject parent, string name, string reqLayer)

@@ -66,11 +66,7 @@ namespace UnityEngine.PlayerLoop
         /// <summary>No objects, no scene loaded, time 0, timeScale 1, no keys held, PlayerPrefs empty, no sceneLoaded handlers.</summary>
         public static void Reset()
         {
-            foreach (var o in objects.ToArray()) MarkDestroyed(o);
-            objects.Clear();
-            routines.Clear();
-            invokes.Clear();
-            toDestroy.Clear();
+            DestroyAll();
             sceneName = "";
             pendingScene = null;
             frame = 0;
@@ -320,15 +316,20 @@ namespace UnityEngine.PlayerLoop
             foreach (var component in gameObject.components) component.destroyed = true;
         }
 
-        private static void LoadPendingScene()
+        private static void DestroyAll()
         {
-            if (pendingScene == null) return;
-            // Every object goes, then the host builds the new scene in its sceneLoaded handler.
-            foreach (var o in objects.ToArray()) MarkDestroyed(o);
+            foreach (var o in objects) MarkDestroyed(o);
             objects.Clear();
             routines.Clear();
             invokes.Clear();
             toDestroy.Clear();
+        }
+
+        private static void LoadPendingScene()
+        {
+            if (pendingScene == null) return;
+            // Every object goes, then the host builds the new scene in its sceneLoaded handler.
+            DestroyAll();
             sceneName = pendingScene;
             pendingScene = null;
             SceneManager.RaiseLoaded(SceneManager.GetActiveScene());
