@@ -155,12 +155,12 @@ public class BossTeddyAI : MonoBehaviour
                     {
                         rb.velocity = new Vector2(rb.velocity.x, (targetPos.y - transform.position.y) / 2);
                     }
-                    // Reads positions[i + 1], so this must not run at the final waypoint.
-                    if((positions[i + 1].x - positions[i].x) > 0)
+                    // At the final waypoint there is no next one, so the direction is kept.
+                    if(i + 1 < positions.Count && (positions[i + 1].x - positions[i].x) > 0)
                     {
                         movingRight = true;
                     }
-                    else
+                    else if (i + 1 < positions.Count)
                     {
                         movingRight = false;
                     }
@@ -185,11 +185,11 @@ public class BossTeddyAI : MonoBehaviour
                 else if (targetPos.x < transform.position.x + 1 && targetPos.x > transform.position.x - 1)
                 {
                     rb.velocity = Vector2.zero;
-                    if ((positions[i + 1].x - positions[i].x) > 0)
+                    if (i + 1 < positions.Count && (positions[i + 1].x - positions[i].x) > 0)
                     {
                         movingRight = true;
                     }
-                    else
+                    else if (i + 1 < positions.Count)
                     {
                         movingRight = false;
                     }

@@ -76,8 +76,8 @@ public class SightEnemyAI : EnemyAI
         Vector2 enemyToTarget;
         enemyToTarget = (Vector2)target.transform.position - (Vector2)transform.position;
 
-        // Sight is one-sided: an X scale above 0 looks left, below 0 looks right.
-        if (((transform.localScale.x > 0f && enemyToTarget.x < 0f) || transform.localScale.x < 0f && enemyToTarget.x > 0f))
+        // Sight is one-sided and follows the graphics: an X scale above 0 looks left, below 0 looks right.
+        if (((enemyGFX.localScale.x > 0f && enemyToTarget.x < 0f) || enemyGFX.localScale.x < 0f && enemyToTarget.x > 0f))
         {
             inFront = true;
         }

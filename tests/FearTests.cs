@@ -124,27 +124,37 @@ public class FearTests
         SightEnemyAI enemy = null;
         Open(() => enemy = Sight(10));
         p.controller.enabled = false;
-        p.go.transform.position = new Vector3(-20, 0, 0);
+        p.go.transform.position = new Vector3(20, 0, 0);
+        p.rb.velocity = Vector2.zero;
         var rb = enemy.GetComponent<Rigidbody2D>();
+        var anim = enemy.GetComponent<Animator>();
+        // Patrolling left, it does not see the player on its right; turned right, it does and chases.
         Engine.Step(6);
-        Assert.True(enemy.patroling);
+        Assert.True(enemy.patroling && !enemy.chasing);
         Assert.Equal(-1f, rb.velocity.x);
         Engine.Step(25);
-        Assert.Equal(1f, rb.velocity.x);
-
-        p.go.transform.position = new Vector3(5, 0, 0);
-        Engine.Step(20);
         Assert.True(enemy.chasing && !enemy.patroling);
-        Assert.True(rb.velocity.x < -0.5f);
+        Assert.True(rb.velocity.x > 1);
 
-        // Hidden, the player is lost: the enemy stands confused, then patrols again.
+        // A wall between them, or the player hidden, loses the player: the enemy stands confused, then patrols again.
+        Engine.Step(30);
+        var wall = Host.Make<Collider2D>(Scene.Obj("Wall", 19, 0));
+        Engine.Step(27);
+        Assert.True(!enemy.chasing && anim.GetBool("Confused"));
+        Assert.Equal(0f, rb.velocity.x);
+        Engine.Step(25);
+        Assert.True(enemy.patroling && !anim.GetBool("Confused"));
+        Assert.Equal(-1f, rb.velocity.x);
+
+        wall.gameObject.SetActive(false);
+        Engine.Step(55);
+        Assert.True(enemy.chasing);
         Host.Contact(p.shadow.gameObject, "OnTriggerStay2D", "Shadow");
         Engine.Step(27);
-        Assert.False(enemy.chasing);
-        Assert.True(enemy.GetComponent<Animator>().GetBool("Confused"));
+        Assert.True(!enemy.chasing && anim.GetBool("Confused"));
         Engine.Step(25);
-        Assert.False(enemy.GetComponent<Animator>().GetBool("Confused"));
-        Assert.NotEqual(0f, rb.velocity.x);
+        Assert.False(anim.GetBool("Confused"));
+        Assert.Equal(-1f, rb.velocity.x);
     }
 
     [Fact]
@@ -206,7 +216,9 @@ public class FearTests
         Engine.Step(2);
         Assert.False(Host.Playing(p, "Night 3"));
         Assert.True(Host.Playing(p, "Chase"));
-        Engine.Step(150);
+        Engine.Step(145);
+        Assert.False(boss.GetComponent<Collider2D>().enabled);
+        Engine.Step(5);
         Assert.True(boss.GetComponent<Collider2D>().enabled);
 
         // Half a second to the leg's trigger halfway: the next leg takes a second.
@@ -217,6 +229,22 @@ public class FearTests
         Assert.Equal(1, boss.i);
         Assert.Equal(2f, rb.velocity.x, 1);
         Assert.Equal(1f, rb.velocity.y, 1);
+
+        // The player runs on; on the last leg the teddy arrives first and waits there, facing on.
+        var errors = new System.IO.StringWriter();
+        var stderr = System.Console.Error;
+        System.Console.SetError(errors);
+        foreach (var x in new[] { 12f, 13, 14, 15, 16, 17, 18, 19 })
+        {
+            p.go.transform.position = new Vector3(x, 0, 0);
+            Engine.Step();
+        }
+        Engine.Step(50);
+        System.Console.SetError(stderr);
+        Assert.Equal("", errors.ToString());
+        Assert.Equal(5, boss.i);
+        Assert.Equal(Vector2.zero, rb.velocity);
+        Assert.Equal(new Vector3(2, 2, 1), boss.transform.localScale);
     }
 
     [Fact]
