@@ -26,12 +26,12 @@ public static class Scene
 
     public static Collider2D Collider(GameObject parent, string name, string tag = "Untagged")
     {
-        return Obj(name, 0, 0, tag, parent).AddComponent<Collider2D>();
+        return Obj(name, parent.transform.position.x, parent.transform.position.y, tag, parent).AddComponent<Collider2D>();
     }
 
     public static CollisionDetector Detector(GameObject parent, string name, string reqLayer)
     {
-        var o = Obj(name, 0, 0, "Untagged", parent);
+        var o = Obj(name, parent.transform.position.x, parent.transform.position.y, "Untagged", parent);
         o.layer = 2;
         o.AddComponent<Collider2D>();
         return Add<CollisionDetector>(o, ("reqLayer", reqLayer));

@@ -1,12 +1,30 @@
 // Stand-in for Unity's UI (UnityEngine.UI: Slider, Text, Image, Button), written for the scripts in src/.
-// Not Unity's code: the components keep their values; nothing is drawn.
+// Not Unity's code: the components keep their values and a slider calls its listeners; nothing is drawn.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
     public class Slider : MonoBehaviour
     {
-        public float value;
+        private float current;
+
+        public SliderEvent onValueChanged = new SliderEvent();
+
+        // A new value calls the On Value Changed listeners, as moving the slider does.
+        public float value
+        {
+            get => current;
+            set
+            {
+                if (current == value) return;
+                current = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
     }
 
     public class Text : MonoBehaviour

@@ -87,7 +87,7 @@ public class FearTests
     [Fact]
     public void DiesOfFearOnlyAtNight()
     {
-        foreach (var (scene, death) in new[] { ("Night 2", "Death 2"), ("Night 3", "Death 3"), ("Day 1", "Day 1") })
+        foreach (var (scene, death) in new[] { ("Night 1", "Death 1"), ("Night 2", "Death 2"), ("Night 3", "Death 3"), ("Day 1", "Day 1") })
         {
             Host.Open(scene, () => { if (SceneManager.GetActiveScene().name == scene) p = new Player(); });
             Engine.Set(p.fear, "fearDecreaseRate", 0f);
@@ -192,9 +192,9 @@ public class FearTests
         Engine.Step(30);
         Assert.Equal(-4f, rb.velocity.x);
 
-        p.fear.fear = 0;
+        p.fear.fear = 20;
         Scene.Touch(enemy.gameObject, "OnCollisionEnter2D", p.stand);
-        Assert.Equal(100f, p.fear.fear);
+        Assert.Equal(120f, p.fear.fear);
     }
 
     [Fact]
@@ -319,7 +319,11 @@ public class FearTests
             music = Host.Make<MusicPlayer>(Scene.Obj("Music"), ("firstMusic", p.sounds.sounds.Find(s => s.name == "Night 1")));
             mixer = Host.Make<MasterSoundController>(Scene.Obj("Mixer"), ("masterVolume", Scene.Obj("Master").AddComponent<Slider>()),
                 ("musicVolume", Scene.Obj("Music").AddComponent<Slider>()), ("fxVolume", Scene.Obj("FX").AddComponent<Slider>()));
+            // On Value Changed wired to UpdateSoundFX, as the scene does.
+            foreach (var slider in new[] { mixer.masterVolume, mixer.musicVolume, mixer.fxVolume }) slider.onValueChanged.AddListener(v => mixer.UpdateSoundFX());
+            (p.sounds.masterVolume, p.sounds.musicVolumeMultiplier, p.sounds.fxVolumeMultiplier) = (0.9f, 0.8f, 0.7f);
         }, "Night 1", "Night 2");
+        Assert.Equal((1f, 1f, 1f), (p.sounds.masterVolume, p.sounds.musicVolumeMultiplier, p.sounds.fxVolumeMultiplier));
         Engine.Step();
         Assert.True(Host.Playing(p, "Night 1"));
         music.switchMusic(p.sounds.sounds.Find(s => s.name == "Night 2"));
@@ -332,11 +336,9 @@ public class FearTests
         Engine.Step(50);
         Assert.True(p.sounds.musicFadeMultiplier >= 1);
 
-        Assert.Equal(1f, mixer.musicVolume.value);
         mixer.masterVolume.value = 0.5f;
         mixer.musicVolume.value = 0.4f;
         mixer.fxVolume.value = 0.2f;
-        mixer.UpdateSoundFX();
         Engine.Step();
         Assert.Equal((0.5f, 0.4f, 0.2f), (p.sounds.masterVolume, p.sounds.musicVolumeMultiplier, p.sounds.fxVolumeMultiplier));
         Assert.Equal(0.2f, GameObject.Find("Night 2 Audio").GetComponent<AudioSource>().volume, 2);

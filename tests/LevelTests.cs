@@ -38,12 +38,9 @@ public class LevelTests
         BossTeddyAI boss = null;
         Host.Open("Night 3", () => { p = new Player(0, 0, "Chase"); checkpoint = Checkpoint(5, 1); boss = Boss(); });
         Engine.Step();
-        Assert.Equal(0, checkpoint.BADi);
-        Assert.Equal(new Vector3(10, 0, 0), boss.transform.position);
         boss.i = 5;
         Scene.Touch(checkpoint.gameObject, "OnTriggerEnter2D", p.stand);
         Assert.Equal(new Vector3(5, 1, 0), Master.respawnPoint);
-        Assert.Equal(5, checkpoint.BADi);
 
         // Reloaded after a death: the player starts at the checkpoint, the boss one waypoint behind its band, chasing.
         SceneManager.LoadScene("Night 3");

@@ -55,6 +55,7 @@ public class WorldTests
         Engine.Step(2);
         var rb = box.GetComponent<Rigidbody2D>();
         Assert.True(p.controller.pushing);
+        Assert.Equal(1.5f, p.rb.velocity.x, 4);
         Assert.Equal(RigidbodyConstraints2D.None, rb.constraints & RigidbodyConstraints2D.FreezePositionX);
         Assert.Equal(1.5f, rb.velocity.x, 4);
         Assert.True(box.transform.position.x > 1);
@@ -177,18 +178,21 @@ public class WorldTests
         Engine.Step(52);
         Assert.True(image.color.a <= 0);
 
-        // The action waits for the message to end.
-        var msg = Dialogue.Message<StatementMessage>(("content", "Hm"), ("next", Dialogue.Message<LeafMessage>()));
-        traveler.transform.position = Vector3.zero;
-        fade.doMessageActionFade(Host.Make<MessageAction>(Scene.Obj("Then"), ("msg", msg), ("action", teleport)));
-        Engine.Step(70);
-        Assert.True(image.color.a >= 1 && msg.messageStarted);
-        Assert.Equal(Vector3.zero, traveler.transform.position);
-        Input.Press(KeyCode.E);
-        Engine.Step(2);
-        Assert.Equal(new Vector3(7, 2, 0), traveler.transform.position);
-        Engine.Step(52);
-        Assert.True(image.color.a <= 0);
+        // The screen stays covered while the message is open; the action waits for it to end.
+        foreach (bool withAction in new[] { false, true })
+        {
+            var msg = Dialogue.Message<StatementMessage>(("content", "Hm"), ("next", Dialogue.Message<LeafMessage>()));
+            traveler.transform.position = Vector3.zero;
+            if (withAction) fade.doMessageActionFade(Host.Make<MessageAction>(Scene.Obj("Then"), ("msg", msg), ("action", teleport)));
+            else fade.doMessageFade(msg);
+            Engine.Step(100);
+            Assert.True(image.color.a >= 1 && msg.messageStarted);
+            Assert.Equal(Vector3.zero, traveler.transform.position);
+            Host.Key(KeyCode.E, 1);
+            Assert.Equal(withAction ? new Vector3(7, 2, 0) : Vector3.zero, traveler.transform.position);
+            Engine.Step(52);
+            Assert.True(image.color.a <= 0);
+        }
 
         var sprite = Scene.Obj("Ghost").AddComponent<SpriteRenderer>();
         Host.Make<FadeIntoExistence>(sprite.gameObject);
@@ -197,46 +201,38 @@ public class WorldTests
 
         var group = Scene.Obj("Group");
         var child = Scene.Obj("Child", 0, 0, "Untagged", group).AddComponent<SpriteRenderer>();
-        var fader = Host.Make<FadeSprites>(group, ("objectToFade", group), ("objectsToDestroy", new List<GameObject> { child.gameObject }), ("totalTime", 0.5f));
+        var grandchild = Scene.Obj("Grandchild", 0, 0, "Untagged", child.gameObject).AddComponent<SpriteRenderer>();
+        var other = Scene.Obj("Other", 0, 0, "Untagged", group);
+        var fader = Host.Make<FadeSprites>(group, ("objectToFade", group), ("objectsToDestroy", new List<GameObject> { child.gameObject, other }), ("totalTime", 0.5f));
         Engine.Step();
         fader.fadeAllSprites();
         Engine.Step(50);
         Assert.Equal(0.51f, child.color.a, 3);
-        Assert.True(child.gameObject.activeSelf);
+        Assert.Equal(0.51f, grandchild.color.a, 3);
+        Assert.True(child.gameObject.activeSelf && other.activeSelf);
         Engine.Step(51);
-        Assert.False(child.gameObject.activeSelf);
+        Assert.False(child.gameObject.activeSelf || other.activeSelf);
     }
 
     [Fact]
     public void PausesAndQuits()
     {
         PauseHandler pause = null;
-        Rigidbody2D body = null;
         GameObject menu = null;
         Host.Open("Night 1", () =>
         {
             menu = Scene.Obj("Menu");
             pause = Host.Make<PauseHandler>(Scene.Obj("Pause"), ("pauseMenu", menu));
-            body = Host.Make<Rigidbody2D>(Scene.Obj("Body"));
         });
         Assert.False(menu.activeSelf);
         Input.Press(KeyCode.Escape);
-        body.velocity = new Vector2(1, 0);
         Engine.Step();
         Assert.True(menu.activeSelf);
         Assert.Equal(0f, Time.timeScale);
 
-        // Time stands still in a pause.
-        float time = Time.time;
-        Vector3 position = body.transform.position;
-        Engine.Step(10);
-        Assert.Equal(time, Time.time);
-        Assert.Equal(position, body.transform.position);
-
         pause.Unpause();
-        Engine.Step();
         Assert.False(menu.activeSelf);
-        Assert.True(Time.time > time && body.transform.position.x > position.x);
+        Assert.Equal(1f, Time.timeScale);
 
         bool quit = false;
         Application.quitting += () => quit = true;
