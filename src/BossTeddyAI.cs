@@ -143,7 +143,7 @@ public class BossTeddyAI : MonoBehaviour
                     // whole leg; e.g. 2 s at 0.5 gives 4 s.
                     deltaTime = Time.time - startTime;
                     i++;
-                    chase((1 / percentTriggers[i]) * deltaTime);
+                    chase((1 / percentTriggers[i - 1]) * deltaTime);
                 }
                 else if(targetPos.x < transform.position.x + 1 && targetPos.x > transform.position.x - 1)
                 {
@@ -180,7 +180,7 @@ public class BossTeddyAI : MonoBehaviour
                     chasing = false;
                     deltaTime = Time.time - startTime;
                     i++;
-                    chase((1 / percentTriggers[i]) * deltaTime);
+                    chase((1 / percentTriggers[i - 1]) * deltaTime);
                 }
                 else if (targetPos.x < transform.position.x + 1 && targetPos.x > transform.position.x - 1)
                 {

@@ -18,11 +18,12 @@ public class Fade : MonoBehaviour
         // Forcing alpha to 1 first makes the scene open from a fully covered screen.
         if (fadesInAtStart) {
             myImage.color = new Color(myImage.color.r, myImage.color.g, myImage.color.b, 1);
-            StartCoroutine(fadeOut());
+            StartCoroutine("fadeOut");
         }
     }
 
     public void doFade(AVoidFunc function) {
+        StopCoroutine("fadeOut");
         StartCoroutine(fadeAction(function));
     }
 
@@ -35,11 +36,12 @@ public class Fade : MonoBehaviour
         }
         // Runs only once the screen is fully covered, so scene loads or teleports happen unseen.
         function.apply();
-        StartCoroutine(fadeOut());
+        StartCoroutine("fadeOut");
         
     }
 
     public void doMessageFade(Message msg) {
+        StopCoroutine("fadeOut");
         StartCoroutine(fadeMessage(msg));
     }
 
@@ -51,10 +53,11 @@ public class Fade : MonoBehaviour
         msg.HandleMessageDisplay();
         // Holds the cover until the message clears its messageStarted flag.
         yield return new WaitUntil(() => msg.messageStarted == false);
-        StartCoroutine(fadeOut());
+        StartCoroutine("fadeOut");
     }
 
     public void doMessageActionFade(MessageAction ma) {
+        StopCoroutine("fadeOut");
         StartCoroutine(fadeMessageAction(ma));
     }
 
@@ -67,7 +70,7 @@ public class Fade : MonoBehaviour
         yield return new WaitUntil(() => ma.msg.messageStarted == false);
         // The action waits until the message is closed, not just shown.
         ma.action.apply();
-        StartCoroutine(fadeOut());
+        StartCoroutine("fadeOut");
     }
 
     private IEnumerator fadeOut() {

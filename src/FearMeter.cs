@@ -55,18 +55,20 @@ public class FearMeter : MonoBehaviour
 
         considerDecreaseFear();        
 
+        // The curves read fear up to 100: past it the quadratic turns back up and the lights go negative.
+        float curveFear = Mathf.Min(fear, 100);
         // Volume is the inverse of the light curve: at fear 0 the curve gives about 0.989, so
         // volume is near 0.
-        heartbeat.volume = heartbeatMaxVol - (heartbeatMaxVol * ((0.00006285714f * fear * fear) - (0.01608571f * fear) + 0.9885714f)); //take the inverse of the y-value used for lights
-        horrorTone.volume = horrorToneMaxVol - (horrorToneMaxVol * ((0.00006285714f * fear * fear) - (0.01608571f * fear) + 0.9885714f));
+        heartbeat.volume = heartbeatMaxVol - (heartbeatMaxVol * ((0.00006285714f * curveFear * curveFear) - (0.01608571f * curveFear) + 0.9885714f)); //take the inverse of the y-value used for lights
+        horrorTone.volume = horrorToneMaxVol - (horrorToneMaxVol * ((0.00006285714f * curveFear * curveFear) - (0.01608571f * curveFear) + 0.9885714f));
 
         //global light gets darker the more fear you have
         //don't set to 0, because the gameplay light should always exist
         //but not negative, because then lights come out of the ground
-        globalLight.intensity = (0.00006285714f * fear * fear) - (0.01608571f * fear) + 0.9885714f;
+        globalLight.intensity = (0.00006285714f * curveFear * curveFear) - (0.01608571f * curveFear) + 0.9885714f;
         globalLight.intensity *= lightMultiplier;
-        // Gives 1.2 at fear 0 and 0.2 at fear 100, and goes negative above 120.
-        globalLightFG.intensity = 1.2f - (fear/100);
+        // Gives 1.2 at fear 0 and 0.2 at fear 100 and above.
+        globalLightFG.intensity = 1.2f - (curveFear/100);
     }
 
     void considerDecreaseFear()

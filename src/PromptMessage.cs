@@ -66,8 +66,8 @@ public class PromptMessage : Message
         for (int i = 0; i < options.Count; i++)
         {
             // The first button sits 0.75 × the panel height above the template, and each later one
-            // is a full panel height lower.
-            float translateBy = (actualHeight * 0.75f - (actualHeight * i));
+            // is one option's height lower.
+            float translateBy = (actualHeight * 0.75f - (actualHeight / options.Count * i));
             GameObject tempButton = Instantiate(button, promptUI.transform);
             tempButton.GetComponent<RectTransform>().transform.position += new Vector3(0, translateBy, 0);
             tempButton.GetComponent<Text>().text = options[i];

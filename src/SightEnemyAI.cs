@@ -67,8 +67,6 @@ public class SightEnemyAI : EnemyAI
     
     private bool CanSeePlayer()
     {
-        // Stopping coroutines here ends the running KeepVelocity patrol.
-        StopAllCoroutines();
         float distance = increasingFearRadius;
         bool inFront = false;
         Vector2 endPos;
@@ -91,6 +89,8 @@ public class SightEnemyAI : EnemyAI
             RaycastHit2D hit = Physics2D.Linecast(castPoint.position, endPos, 1 << LayerMask.NameToLayer("Default"));
             if (hit.collider != null && hit.collider.gameObject.CompareTag("Player"))
             {
+                // Seeing the player ends the running KeepVelocity patrol.
+                StopAllCoroutines();
                 return true;
             }
 

@@ -29,16 +29,14 @@ public class SoundEnemy : MonoBehaviour
         // Casts from the player toward this enemy.
         if (xDir < 0)
         {
-            dir = Vector3.right;
-        } else {
             dir = -Vector3.right;
+        } else {
+            dir = Vector3.right;
         }
             
         bool noWall = false;
-        RaycastHit rhit;
-        // A negative xDir gives a negative cast distance; the 0.95 factor keeps the ray just short
-        // of the enemy.
-        if (Physics.Raycast(player.transform.position, dir, out rhit, xDir * 0.95f))
+        // The 0.95 factor keeps the ray just short of the enemy. Every hit is read, as the ray starts inside the player.
+        foreach (RaycastHit2D rhit in Physics2D.RaycastAll(player.transform.position, dir, Mathf.Abs(xDir) * 0.95f))
         {
             if (rhit.collider.gameObject.tag == "Ground")
             {

@@ -75,7 +75,7 @@ public class SoundEnemyAI : EnemyAI
 
     private void Sleeping()
     {
-        // Sets the sleeping layer; Update also rewrites the layer every frame.
+        // Sets the sleeping layer; LateUpdate also rewrites the layer every frame.
         gameObject.layer = 22;
         rb.velocity = new Vector2(0, rb.velocity.y);
         //check for sound, change to chasing
@@ -159,7 +159,7 @@ public class SoundEnemyAI : EnemyAI
     /// <summary>
     /// Runs after the state machine steps in the frame, so its layer choice is the one that stands.
     /// </summary>
-    private void Update()
+    private void LateUpdate()
     {
         // While the player crouches this enemy goes to layer 22, otherwise to layer 10.
         if (player.GetComponent<CharacterControllerScript>().crouching)

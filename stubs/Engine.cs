@@ -56,6 +56,7 @@ namespace UnityEngine.PlayerLoop
                 Send("Update");
                 RunInvokes();
                 Resume(wait => wait == null || wait is WaitForSeconds || wait is WaitUntil);
+                Send("LateUpdate");
                 Resume(wait => wait is WaitForEndOfFrame);
                 Input.EndFrame();
                 DestroyPending();
@@ -335,17 +336,17 @@ namespace UnityEngine.PlayerLoop
             SceneManager.RaiseLoaded(SceneManager.GetActiveScene());
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name = null)
         {
-            var coroutine = new Coroutine { owner = owner, routine = routine };
+            var coroutine = new Coroutine { owner = owner, routine = routine, name = name };
             routines.Add(coroutine);
             Advance(coroutine);
             return coroutine;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
+        internal static void StopCoroutines(MonoBehaviour owner, string name = null)
         {
-            foreach (var coroutine in routines.Where(r => r.owner == (object)owner)) coroutine.stopped = true;
+            foreach (var coroutine in routines.Where(r => r.owner == (object)owner && (name == null || r.name == name))) coroutine.stopped = true;
             routines.RemoveAll(r => r.stopped);
         }
 

@@ -88,6 +88,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Abs(float f) => Math.Abs(f);
+        public static float Min(float a, float b) => Math.Min(a, b);
         public static float Pow(float f, float p) => MathF.Pow(f, p);
         public static float Cos(float f) => MathF.Cos(f);
     }

@@ -161,6 +161,7 @@ namespace UnityEngine
         internal double until;
         internal int yieldFrame;
         internal bool stopped;
+        internal string name;
     }
 
     public class MonoBehaviour : Behaviour
@@ -169,7 +170,10 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Engine.Call(this, methodName, null));
+        public Coroutine StartCoroutine(string methodName) => Engine.StartCoroutine(this, (IEnumerator)Engine.Call(this, methodName, null), methodName);
+
+        /// <summary>Stops the coroutines started here by StartCoroutine(methodName).</summary>
+        public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, methodName);
 
         public void StopAllCoroutines() => Engine.StopCoroutines(this);
 

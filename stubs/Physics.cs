@@ -1,7 +1,8 @@
 // Stand-in for Unity's 2D physics (UnityEngine: Rigidbody2D, Collider2D, Collision2D, Physics2D, RaycastHit2D,
-// LayerMask) and the 3D Physics.Raycast, written for the scripts in src/. Not Unity's code: bodies move by their
-// velocity and forces with no gravity and no collision response; colliders are boxes used by the queries.
+// LayerMask), written for the scripts in src/. Not Unity's code: bodies move by their velocity and forces with no
+// gravity and no collision response; colliders are boxes used by the queries.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.PlayerLoop;
 
@@ -62,23 +63,20 @@ namespace UnityEngine
     public static class Physics2D
     {
         /// <summary>The hit nearest start among enabled colliders of active objects whose layer is in layerMask.</summary>
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask)
+        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask) => Hits(start, end, layerMask).FirstOrDefault();
+
+        private static RaycastHit2D[] Hits(Vector2 start, Vector2 end, int layerMask)
         {
             Vector2 d = end - start;
-            Collider2D nearest = null;
-            float nearestT = float.MaxValue;
+            var hits = new List<(float t, Collider2D collider)>();
             foreach (var collider in Engine.Active().SelectMany(o => o.components.OfType<Collider2D>()))
             {
                 if (!collider.enabled || (layerMask & (1 << collider.gameObject.layer)) == 0) continue;
                 Vector2 min = (Vector2)collider.transform.position - collider.size / 2, max = min + collider.size;
                 float enter = 0, exit = 1;
-                if (Slab(start.x, d.x, min.x, max.x, ref enter, ref exit) && Slab(start.y, d.y, min.y, max.y, ref enter, ref exit) && enter < nearestT)
-                {
-                    nearest = collider;
-                    nearestT = enter;
-                }
+                if (Slab(start.x, d.x, min.x, max.x, ref enter, ref exit) && Slab(start.y, d.y, min.y, max.y, ref enter, ref exit)) hits.Add((enter, collider));
             }
-            return new RaycastHit2D { collider = nearest };
+            return hits.OrderBy(h => h.t).Select(h => new RaycastHit2D { collider = h.collider }).ToArray();
         }
 
         private static bool Slab(float origin, float d, float min, float max, ref float enter, ref float exit)
@@ -94,6 +92,10 @@ namespace UnityEngine
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) =>
             Linecast(origin, origin + direction.normalized * distance, ~(1 << 2));
 
+        /// <summary>Every hit along the ray, nearest first, with Raycast's mask.</summary>
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance) =>
+            Hits(origin, origin + direction.normalized * distance, ~(1 << 2));
+
         // No collision response is simulated, so there is nothing to ignore.
         public static void IgnoreCollision(Collider2D collider1, Collider2D collider2)
         {
@@ -105,25 +107,5 @@ namespace UnityEngine
         private static readonly string[] builtIn = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
 
         public static int NameToLayer(string layerName) => layerName == "" ? -1 : Array.IndexOf(builtIn, layerName);
-    }
-
-    /// <summary>3D collider; a 2D game has none.</summary>
-    public class Collider : Component
-    {
-    }
-
-    public struct RaycastHit
-    {
-        public Collider collider;
-    }
-
-    public static class Physics
-    {
-        // 3D physics, where a 2D game has no colliders: it hits nothing.
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = default;
-            return false;
-        }
     }
 }

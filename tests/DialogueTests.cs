@@ -58,7 +58,7 @@ public class DialogueTests
         Assert.Equal(180f, d.prompt.GetComponent<RectTransform>().sizeDelta.y);
         var buttons = prompt.existingButtons;
         Assert.Equal(new[] { "Yes", "No", "Maybe" }, buttons.ConvertAll(b => b.GetComponent<Text>().text));
-        Assert.Equal(new[] { -365f, -545f, -725f }, buttons.ConvertAll(b => b.transform.position.y));
+        Assert.Equal(new[] { -365f, -425f, -485f }, buttons.ConvertAll(b => b.transform.position.y));
         Assert.All(buttons, b => Assert.Same(d.prompt.transform, b.transform.parent));
         buttons[1].GetComponent<Button>().onClick.Invoke();
         Engine.Step(10);

@@ -82,6 +82,11 @@ public class FearTests
         Assert.Equal(999f, p.fear.fear);
         Scene.Touch(hazard.gameObject, "OnTriggerEnter2D", p.stand);
         Assert.Equal(1000f, p.fear.fear);
+        var old = p;
+        Engine.Step();
+        Assert.Equal(0.0086f, old.light.intensity, 3);
+        Assert.Equal(0.2f, old.lightFG.intensity, 3);
+        Assert.Equal(1 - 0.0086f, old.heartbeat.volume, 3);
     }
 
     [Fact]
@@ -131,6 +136,8 @@ public class FearTests
         // Patrolling left, it does not see the player on its right; turned right, it does and chases.
         Engine.Step(6);
         Assert.True(enemy.patroling && !enemy.chasing);
+        rb.velocity = Vector2.zero;
+        Engine.Step();
         Assert.Equal(-1f, rb.velocity.x);
         Engine.Step(25);
         Assert.True(enemy.chasing && !enemy.patroling);
@@ -172,6 +179,7 @@ public class FearTests
         var rb = enemy.GetComponent<Rigidbody2D>();
         Engine.Step(5);
         Assert.False(enemy.chasing);
+        Assert.Equal(10, enemy.gameObject.layer);
         Input.SetAxis("Horizontal", 0.01f);
         Engine.Step(3);
         Assert.Equal(3 * Mathf.Pow(0.8f, se.transform.position.x - p.pos.x), se.currentSound, 2);
@@ -195,6 +203,23 @@ public class FearTests
         p.fear.fear = 20;
         Scene.Touch(enemy.gameObject, "OnCollisionEnter2D", p.stand);
         Assert.Equal(120f, p.fear.fear);
+    }
+
+    [Fact]
+    public void WallsDampenTheSoundOnEitherSide()
+    {
+        SoundEnemy se = null;
+        Open(() => se = Host.Make<SoundEnemy>(Scene.Obj("Listener", 2, 0), ("soundDampenMultiplier", 0.8f)));
+        p.controller.enabled = false;
+        p.controller.sound = 3;
+        foreach (float x in new[] { 2f, -2f })
+        {
+            se.transform.position = new Vector3(x, p.pos.y, 0);
+            var wall = Host.Make<Collider2D>(Scene.Obj("Wall", x / 2, 0, "Ground"));
+            Engine.Step();
+            Assert.Equal(3 * 0.64f * 0.5f, se.currentSound, 3);
+            wall.gameObject.SetActive(false);
+        }
     }
 
     [Fact]

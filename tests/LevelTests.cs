@@ -24,7 +24,7 @@ public class LevelTests
         o.AddComponent<Animator>();
         o.AddComponent<Rigidbody2D>();
         o.AddComponent<Collider2D>();
-        var boss = Scene.Add<BossTeddyAI>(o, ("steps", steps), ("percentTriggers", new List<float> { 0.5f, 0.5f, 0.5f, 0.5f, 0.5f, 0.5f }),
+        var boss = Scene.Add<BossTeddyAI>(o, ("steps", steps), ("percentTriggers", new List<float> { 0.5f, 0.25f, 0.5f, 0.5f, 0.5f }),
             ("speedMultipliers", new List<float> { 1f, 1f, 1f, 1f, 1f, 1f }));
         o.SetActive(true);
         return boss;

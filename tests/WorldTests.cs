@@ -194,6 +194,16 @@ public class WorldTests
             Assert.True(image.color.a <= 0);
         }
 
+        // Asked for while the scene's opening fade-out runs, a fade still covers the screen and acts.
+        var late = Scene.Obj("Fader 2");
+        late.AddComponent<Image>();
+        Host.Make<Fade>(late, ("fadesInAtStart", true));
+        traveler.transform.position = Vector3.zero;
+        Engine.Step(25);
+        late.GetComponent<Fade>().doFade(teleport);
+        Engine.Step(30);
+        Assert.Equal(new Vector3(7, 2, 0), traveler.transform.position);
+
         var sprite = Scene.Obj("Ghost").AddComponent<SpriteRenderer>();
         Host.Make<FadeIntoExistence>(sprite.gameObject);
         Engine.Step(10);
