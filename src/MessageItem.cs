@@ -20,8 +20,7 @@ public class MessageItem : MonoBehaviour
     {
         bool isCollidingWithPlayer = coll.isColliding;
 
-        // The interact key is E, despite the variable's name.
-        bool pressingSpace = Input.GetKeyDown(KeyCode.E);
+        bool pressingE = Input.GetKeyDown(KeyCode.E);
 
         if (isCollidingWithPlayer)
         {
@@ -29,7 +28,7 @@ public class MessageItem : MonoBehaviour
             
             // messageStarted stops a second E press from restarting a dialogue that is already
             // running.
-            if (pressingSpace && !msg.messageStarted)
+            if (pressingE && !msg.messageStarted)
             {
                 msg.HandleMessageDisplay();
             }
