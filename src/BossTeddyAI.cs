@@ -47,7 +47,7 @@ public class BossTeddyAI : MonoBehaviour
 
         // Resumes from the checkpoint's index; 1 to 3 map to 0 and 4 to 6 map to 4, while other
         // values stay as they are.
-        i = GameObject.FindGameObjectWithTag("Checkpoint").GetComponent<TriggerScript>().BADi;
+        i = GameObject.FindGameObjectWithTag("Checkpoint").GetComponent<TriggerScript>().bossIndex;
         if (i >= 1 && i <= 3)
         {
             i = 0;

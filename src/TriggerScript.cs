@@ -7,12 +7,12 @@ using UnityEngine;
 public class TriggerScript : MonoBehaviour
 {
     // Static like Master's values, so it outlives the scene load after a death.
-    private static int savedI;
+    private static int savedBossIndex;
 
     // Reads 0 while no respawn point is set.
-    public int BADi
+    public int bossIndex
     {
-        get { return Master.respawnPoint == Vector3.zero ? 0 : savedI; }
+        get { return Master.respawnPoint == Vector3.zero ? 0 : savedBossIndex; }
     }
 
     private void OnTriggerEnter2D(Collider2D other)
@@ -23,7 +23,7 @@ public class TriggerScript : MonoBehaviour
             GameObject boss = GameObject.Find("FinalBoss");
             if (boss != null)
             {
-                savedI = boss.GetComponent<BossTeddyAI>().i;
+                savedBossIndex = boss.GetComponent<BossTeddyAI>().i;
             }
         }
     }
