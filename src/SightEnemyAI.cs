@@ -71,8 +71,7 @@ public class SightEnemyAI : EnemyAI
         bool inFront = false;
         Vector2 endPos;
 
-        Vector2 enemyToTarget;
-        enemyToTarget = (Vector2)target.transform.position - (Vector2)transform.position;
+        Vector2 enemyToTarget = target.transform.position - transform.position;
 
         // Sight is one-sided and follows the graphics: an X scale above 0 looks left, below 0 looks right.
         if (((enemyGFX.localScale.x > 0f && enemyToTarget.x < 0f) || enemyGFX.localScale.x < 0f && enemyToTarget.x > 0f))
@@ -82,7 +81,7 @@ public class SightEnemyAI : EnemyAI
         
         if (enemyToTarget.magnitude < distance && inFront)
         {
-            endPos = (Vector2)target.transform.position;
+            endPos = target.transform.position;
             Debug.DrawLine(castPoint.position, endPos, Color.red);
             // Only the Default layer is cast against, so a player moved to another layer is never
             // hit.
